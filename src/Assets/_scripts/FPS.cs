@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LimitFramerate : MonoBehaviour
+{
+    private void Awake() {
+        Application.targetFrameRate = 60;
+    }
+}
