@@ -6,13 +6,12 @@ public enum BannerPosition { BOTTOM_CENTER }
 public static class Advertisement
 {
     public static string gameId { get; private set; }
-    public static bool isInitialized => gameId != null;
     public static void Initialize(string gameId, bool testMode) => Advertisement.gameId = gameId;
-    public static bool IsReady(string placementId) => isInitialized;
+    public static bool IsReady(string placementId) => gameId != null;
 
     public static class Banner
     {
-        public static BannerPosition position { get; private set; }
+        public static BannerPosition? position { get; private set; }
         public static string placementShown { get; private set; }
         public static void SetPosition(BannerPosition position) => Banner.position = position;
         public static void Show(string placementId) => placementShown = placementId;
