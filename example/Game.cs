@@ -12,7 +12,7 @@ public static class Game
     static Scene built;
     static Game() => SceneManager.scenesInBuild = ["MainMenu", "LevelSelect", "0"];
 
-    public static List<GameObject> Objects => SceneManager.GetActiveScene().objects;
+    static List<GameObject> Objects => SceneManager.GetActiveScene().objects;
     public static GameObject Find(string name) => Objects.First(o => o.name == name);
 
     public static void Load(int index)
