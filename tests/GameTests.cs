@@ -104,16 +104,19 @@ public class GameTests
         Assert.Equal("MainMenu", Scene);
     }
 
-    static Menu Paused(int attempts)
+    static Menu Paused(int attempts, bool scored = true)
     {
         Game.Load(2);
         Get<Ball>("Ball").Attempts = attempts;
+        Get<Ball>("Ball").Moveable = !scored;
         return Get<Menu>("PauseMenu");
     }
 
     [Fact]
     public void PauseMenuTogglesAndRecordsTheBest()
     {
+        Paused(0, scored: false).Exit();
+        Assert.False(PlayerPrefs.HasKey("0"));
         var menu = Paused(3);
         var canvas = Game.Find("CanvasMenu");
         menu.ToggleMenu();

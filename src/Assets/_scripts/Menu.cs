@@ -16,6 +16,9 @@ public class Menu : MonoBehaviour
     private string Level;
 
     private void UpdateScore() {
+        if (Ball.Moveable) {
+            return;
+        }
         if (PlayerPrefs.GetString(Level) == "") {
             PlayerPrefs.SetString(Level, Ball.Attempts.ToString());
         }
