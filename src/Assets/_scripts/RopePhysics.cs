@@ -113,12 +113,12 @@ public class Rope : MonoBehaviour
 
 		for (int i = 1; i < segmentLength; i++)
 		{
-			RopeSegment firstSegment = ropeSegments[i];
-			Vector2 velocity = firstSegment.posNow - firstSegment.posOld;
-			firstSegment.posOld = firstSegment.posNow;
-			firstSegment.posNow += velocity;
-			firstSegment.posNow += forceGravity * Time.fixedDeltaTime;
-			ropeSegments[i] = firstSegment;
+			RopeSegment segment = ropeSegments[i];
+			Vector2 velocity = segment.posNow - segment.posOld;
+			segment.posOld = segment.posNow;
+			segment.posNow += velocity;
+			segment.posNow += forceGravity * Time.fixedDeltaTime;
+			ropeSegments[i] = segment;
 		}
 
 		//CONSTRAINTS
