@@ -202,12 +202,12 @@ public class Rope : MonoBehaviour
 	}
 
 	public void Collision(int index, Vector2 force) {
-		RopeSegment collider = ropeSegments[index];
-		Vector2 velocity = collider.posNow - collider.posOld;
-		collider.posOld = collider.posNow;
-		collider.posNow += velocity;
-		collider.posNow += force * Time.deltaTime * 10;
-		ropeSegments[index] = collider;
+		RopeSegment segment = ropeSegments[index];
+		Vector2 velocity = segment.posNow - segment.posOld;
+		segment.posOld = segment.posNow;
+		segment.posNow += velocity;
+		segment.posNow += force * Time.deltaTime * 10;
+		ropeSegments[index] = segment;
 
 		for (int i = 0; i < 50; i++)
 		{
