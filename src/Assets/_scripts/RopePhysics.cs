@@ -217,9 +217,8 @@ public class Rope : MonoBehaviour
 
 	private void DrawRope()
 	{
-		float lineWidthLocal = lineWidth;
-		lineRenderer.startWidth = lineWidthLocal;
-		lineRenderer.endWidth = lineWidthLocal;
+		lineRenderer.startWidth = lineWidth;
+		lineRenderer.endWidth = lineWidth;
 
 		Vector3[] ropePositions = new Vector3[segmentLength];
 		for (int i = 0; i < segmentLength; i++) 
